@@ -110,12 +110,13 @@ public class Game : MonoBehaviour
             }
             ImageLoadingBar.fillAmount = Global.TimerLoadingBar;
         }
-        // The timer wraps every 60 seconds; the block currently shows nothing.
+        // The timer wraps every 60 seconds, showing an interstitial each time.
         TimerInterstitial += Time.deltaTime;
         if (TimerInterstitial > 60)
         {
             try
             {
+                AdManager.Instance.ShowInterstitial();
             }
             catch (Exception)
             {

@@ -85,9 +85,7 @@ public class Game : MonoBehaviour
         {
             // Saved only on a new level, after Level was incremented on reaching the finish.
             CreateNewLevel(false);
-            // OpenOrCreate does not truncate, so a shorter line leaves trailing bytes of the
-            // previous contents in the file.
-            FileStream file = File.Open(Application.persistentDataPath + "/save.txt", FileMode.OpenOrCreate);
+            FileStream file = File.Open(Application.persistentDataPath + "/save.txt", FileMode.Create);
             StreamWriter sw = new StreamWriter(file);
             sw.WriteLine("level:" + Global.Level.ToString());
             sw.Close();

@@ -181,12 +181,16 @@ namespace UnityEngine
         {
             return Behaviour.GetType().GetMethod(Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
-        static void Send(List<MonoBehaviour> Behaviours, string Name, params object[] Arguments)
+        static void Send(List<MonoBehaviour> Behaviours, string Name)
         {
             foreach (MonoBehaviour Behaviour in Behaviours.Where(b => Objects.Contains(b.gameObject)))
             {
-                Message(Behaviour, Name)?.Invoke(Behaviour, BindingFlags.DoNotWrapExceptions, null, Arguments, null);
+                Call(Behaviour, Name);
             }
+        }
+        static void Call(MonoBehaviour Behaviour, string Name, params object[] Arguments)
+        {
+            Message(Behaviour, Name)?.Invoke(Behaviour, BindingFlags.DoNotWrapExceptions, null, Arguments, null);
         }
         // A contact is a box overlap (position ± localScale / 2); OnCollisionEnter is sent as it begins.
         static void Collide()
@@ -199,7 +203,7 @@ namespace UnityEngine
                     Now.Add((Behaviour.gameObject, Other));
                     if (!Contacts.Contains((Behaviour.gameObject, Other)))
                     {
-                        Send(new List<MonoBehaviour> { Behaviour }, "OnCollisionEnter", new Collision { gameObject = Other });
+                        Call(Behaviour, "OnCollisionEnter", new Collision { gameObject = Other });
                     }
                 }
             }

@@ -36,7 +36,7 @@ public class Game : MonoBehaviour
                Text TextLevel;
                Text TextLevelNext;
                Text TextScore;
-               bool LastInputTouchCount;
+               bool LastMouseButtonDown;
             Vector2 StartPosition;
                 int LastColorSet;
                 int LastStepType;
@@ -122,7 +122,7 @@ public class Game : MonoBehaviour
             TimerInterstitial = 0;
         }
         // Records the press position only on the frame the button goes down.
-        if (Global.GameOver == false && Input.GetMouseButton(0) == true && LastInputTouchCount == false)
+        if (Global.GameOver == false && Input.GetMouseButton(0) == true && LastMouseButtonDown == false)
         {
             StartPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
         }
@@ -145,7 +145,7 @@ public class Game : MonoBehaviour
                 transform.position = new Vector3(-0.68F, transform.position.y, transform.position.z);
             }
         }
-        LastInputTouchCount = Input.GetMouseButton(0);
+        LastMouseButtonDown = Input.GetMouseButton(0);
         TextLevel.text = Global.Level.ToString();
         TextLevelNext.text = (Global.Level + 1).ToString();
         TextScore.text = Global.Score.ToString();

@@ -165,14 +165,14 @@ public class Game : MonoBehaviour
     {
         // Grows 0.002 per level and caps at 0.1 from level 25; applied per physics step so speed
         // is frame-rate independent.
-        float Speed = 0.05F + Global.Level * 0.002F;
-        if (Speed > 0.1F)
+        float ForwardSpeed = 0.05F + Global.Level * 0.002F;
+        if (ForwardSpeed > 0.1F)
         {
-            Speed = 0.1F;
+            ForwardSpeed = 0.1F;
         }
         if (Global.GameOver == false)
         {
-            transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z + Speed);
+            transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z + ForwardSpeed);
         }
     }
     public void CreateNewLevel(bool MustReset)

@@ -131,8 +131,7 @@ public class Game : MonoBehaviour
             Vector2 CurrentPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
             // StartPosition is not updated while held, so the sideways offset is applied again
             // every frame and the ball keeps drifting while the finger stays off the start point.
-            Vector2 CurvePosition = new Vector2(StartPosition.x - CurrentPosition.x, 0);
-            float x = -CurvePosition.x * Speed;
+            float x = -(StartPosition.x - CurrentPosition.x) * Speed;
             transform.position = new Vector3(transform.position.x + x, transform.position.y, transform.position.z);
             // Clamped to ±0.68, inside the road half-width of 0.75 that the traps are placed
             // against.
@@ -334,7 +333,6 @@ public class Game : MonoBehaviour
     int GetAmountOfSteps()
     {
         // Level 1 has 6 steps; each level adds one.
-        int a = 5 + Global.Level;
-        return a;
+        return 5 + Global.Level;
     }
 }

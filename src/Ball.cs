@@ -22,22 +22,22 @@ public class Ball : MonoBehaviour
     }
     void OnCollisionEnter (Collision collision)
     {
-        List<string> TagList = new List<string>();
-        TagList.Add("Finish");
+        List<string> NameList = new List<string>();
+        NameList.Add("Finish");
         // Matches on the object's name, not its tag, so renaming the finish object breaks level
         // completion.
-        if (TagList.Contains(collision.gameObject.name))
+        if (NameList.Contains(collision.gameObject.name))
         {
             Global.Level += 1;
             Global.MustGenerateNewLevel = true;
         }
         else
         {
-            TagList = new List<string>();
+            NameList = new List<string>();
             // Trap instances are matched by the "(Clone)" name Instantiate gives them; the
             // template trap itself never ends the run.
-            TagList.Add("Trap(Clone)");
-            if (TagList.Contains(collision.gameObject.name))
+            NameList.Add("Trap(Clone)");
+            if (NameList.Contains(collision.gameObject.name))
             {
                 // Starts the loading bar full; Game drains it over five seconds while the panel is
                 // shown.
